@@ -188,8 +188,10 @@ namespace MefWallpaperAddin
 
         public void UpdateInterval()
         {
-            // Persists all user settings, including an interval edited through binding, before the
+            // Persists the interval and the auto-update choice edited through binding, before the
             // timer is rearmed.
+            Properties.Settings.Default.AutoUpdate = AutoUpdateInterval;
+            Properties.Settings.Default.AutoUpdateEnabled = AutoUpdateEnabled;
             Properties.Settings.Default.Save();
             if (AutoUpdateEnabled)
                 updateTimer.Change(0, AutoUpdateInterval * 1000);
@@ -287,9 +289,9 @@ namespace MefWallpaperAddin
                 Properties.Settings.Default.FlickrTags = FlickrTags;
                 Properties.Settings.Default.Save();
 
-                // The exclusive upper bound is Length - 1, so the last photo is never the starting
-                // index. An empty result makes Next(0, -1) throw, and that lands in the catch.
-                photoIdx = rnd.Next(0, photos.Length - 1);
+                // Any photo may be the starting index; an empty result gives 0, and UpdateWallpaper
+                // then reports that no photos were found.
+                photoIdx = rnd.Next(0, photos.Length);
 
                 // Stored only on success, so the next manual refresh reuses this location.
                 lastLocation = location;
