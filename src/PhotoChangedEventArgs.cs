@@ -336,13 +336,20 @@ namespace MefWallpaperAddin
                         // Takes the last entry of the size list as the image to download.
                         var photoUrl = sizes.SizeCollection[sizes.SizeCollection.Length - 1].Source;
                         var stream = F.DownloadPicture(photoUrl);
-                        // CreateNew throws if the file already exists. If the copy fails partway,
-                        // a truncated file stays behind, and the Exists check will reuse it next
-                        // time.
-                        var fs = new System.IO.FileStream(completePath, System.IO.FileMode.CreateNew);
-                        StreamEx.CopyTo(stream, fs);
-                        fs.Close();
-                        stream.Close();
+                        // Copies to a .part file that takes the final name only once complete, so
+                        // a failed copy is never reused; Move throws if the file already exists.
+                        var partPath = completePath + ".part";
+                        var fs = new System.IO.FileStream(partPath, System.IO.FileMode.Create);
+                        try
+                        {
+                            StreamEx.CopyTo(stream, fs);
+                        }
+                        finally
+                        {
+                            fs.Close();
+                            stream.Close();
+                        }
+                        System.IO.File.Move(partPath, completePath);
                     }
                     Status = "Now showing '" + p.Title + "' by " + p.OwnerName;
                     LastPhoto = p;
@@ -365,6 +372,9 @@ namespace MefWallpaperAddin
         public void Stop()
         {
             updateTimer.Change(Timeout.Infinite, Timeout.Infinite);
+            // Start makes a new provider, so the old one must no longer search and set wallpapers.
+            if (loc != null)
+                loc.LocationChanged -= loc_LocationChanged;
             Status = "GeoWallpaper Stopped";
         }
 

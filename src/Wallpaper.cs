@@ -23,10 +23,10 @@ namespace MefWallpaperAddin {
 
     public static string ExportAsBitmap(string filename)
     {
-      // Image.FromFile keeps the source file locked until the bitmap is disposed, and the cast
-      // fails if the file does not decode to a Bitmap.
-      Bitmap bmp = (Bitmap)Image.FromFile(filename);
-      return ExportAsBitmap(bmp);
+      // Image.FromFile keeps the source file locked until the bitmap is disposed, which the using
+      // does once it is saved; the cast fails if the file does not decode to a Bitmap.
+      using (Bitmap bmp = (Bitmap)Image.FromFile(filename))
+        return ExportAsBitmap(bmp);
     }
 
     public static string ExportAsBitmap(Bitmap bmp)
@@ -35,8 +35,9 @@ namespace MefWallpaperAddin {
       var picsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
       // A fixed file name, so each export overwrites the previous one instead of piling up copies.
       var dest = Path.Combine(picsPath, "Wallpaper.bmp");
-      // Saving over an existing file that is already Hidden can fail, since the file is opened for
-      // overwrite while the attribute is set.
+      // Saving over a file that is already Hidden is refused, so the attribute is cleared first.
+      if (File.Exists(dest))
+        File.SetAttributes(dest, FileAttributes.Normal);
       bmp.Save(dest, System.Drawing.Imaging.ImageFormat.Bmp);
       File.SetAttributes(dest, FileAttributes.Hidden);
       return dest;
@@ -71,6 +72,7 @@ namespace MefWallpaperAddin {
           key.SetValue(@"TileWallpaper", "0");
           break;
       }
+      key.Close();
       // UPDATEINIFILE persists the choice and SENDWININICHANGE broadcasts it, so open windows pick
       // up the new wallpaper.
       SystemParametersInfo(SPI_SETDESKWALLPAPER, 

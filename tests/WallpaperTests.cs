@@ -11,20 +11,22 @@ public class WallpaperTests
   public void SetWallpaperWritesEachStylesRegistryValues()
   {
     // Windows always has this key; Mono's own registry store starts without it.
-    using (var desktop = Registry.CurrentUser.CreateSubKey("Control Panel\\Desktop"))
+    Registry.CurrentUser.CreateSubKey("Control Panel\\Desktop").Close();
+    var expected = new[]
     {
-      var expected = new[]
+      Tuple.Create(WallpaperStyle.Tile, "0", "1"),
+      Tuple.Create(WallpaperStyle.Center, "0", "0"),
+      Tuple.Create(WallpaperStyle.Stretch, "2", "0"),
+      Tuple.Create(WallpaperStyle.Fill, "10", "0"),
+      Tuple.Create(WallpaperStyle.Fit, "6", "0"),
+    };
+    foreach (var style in expected)
+    {
+      // Throws unless the call reaches the user32 stand-in.
+      Wallpaper.SetWallpaper("/tmp/wallpaper.jpg", style.Item1);
+      // A fresh handle reads what SetWallpaper stored and closed.
+      using (var desktop = Registry.CurrentUser.OpenSubKey("Control Panel\\Desktop"))
       {
-        Tuple.Create(WallpaperStyle.Tile, "0", "1"),
-        Tuple.Create(WallpaperStyle.Center, "0", "0"),
-        Tuple.Create(WallpaperStyle.Stretch, "2", "0"),
-        Tuple.Create(WallpaperStyle.Fill, "10", "0"),
-        Tuple.Create(WallpaperStyle.Fit, "6", "0"),
-      };
-      foreach (var style in expected)
-      {
-        // Throws unless the call reaches the user32 stand-in.
-        Wallpaper.SetWallpaper("/tmp/wallpaper.jpg", style.Item1);
         Assert.Equal(style.Item2, desktop.GetValue("WallpaperStyle"));
         Assert.Equal(style.Item3, desktop.GetValue("TileWallpaper"));
       }
