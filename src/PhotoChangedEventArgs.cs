@@ -38,7 +38,7 @@ namespace MefWallpaperAddin
         private Photo _lastPhoto;
         private int _autoUpdateInterval;
         private bool _autoUpdateEnabled;
-        private Flickr F;
+        private Flickr flickr;
         private LatLongLocationReport lastLocation;
 
         public GeoWallpaperAddinImpl()
@@ -157,9 +157,9 @@ namespace MefWallpaperAddin
             // dispatcher thread.
             OptionsUserControl.Dispatcher.Invoke((System.Action)delegate
             {
-                F = new Flickr(Properties.Settings.Default.FlickrKey, Properties.Settings.Default.FlickrSecret);
+                flickr = new Flickr(Properties.Settings.Default.FlickrKey, Properties.Settings.Default.FlickrSecret);
                 if (!string.IsNullOrEmpty(Properties.Settings.Default.AuthToken))
-                    F.AuthToken = Properties.Settings.Default.AuthToken;
+                    flickr.AuthToken = Properties.Settings.Default.AuthToken;
                 
                 // The argument is the report interval passed to the location provider.
                 loc = new Windows7.Location.LatLongLocationProvider(10000);
@@ -233,8 +233,8 @@ namespace MefWallpaperAddin
         {
             // The frob must be kept between the two auth steps, because CompleteUserAuth exchanges
             // the same frob for the token.
-            tempFrob = F.AuthGetFrob();
-            string url =F.AuthCalcUrl(tempFrob, AuthLevel.Read);
+            tempFrob = flickr.AuthGetFrob();
+            string url =flickr.AuthCalcUrl(tempFrob, AuthLevel.Read);
             System.Diagnostics.Process.Start(url);
         }
 
@@ -243,9 +243,9 @@ namespace MefWallpaperAddin
             try
             {
                 // If BeginUserAuth was never called, tempFrob is null here.
-                var auth = F.AuthGetToken(tempFrob);
-                F.AuthToken = auth.Token;
-                Properties.Settings.Default.AuthToken = F.AuthToken;
+                var auth = flickr.AuthGetToken(tempFrob);
+                flickr.AuthToken = auth.Token;
+                Properties.Settings.Default.AuthToken = flickr.AuthToken;
                 Properties.Settings.Default.Save();
                 Status = "Flickr authorization successful";
             }
@@ -282,7 +282,7 @@ namespace MefWallpaperAddin
 
                 // photos is replaced before photoIdx is reset, so if the next lines throw, the old
                 // index may fall outside the new array.
-                photos = F.PhotosSearch(searchOptions).PhotoCollection;
+                photos = flickr.PhotosSearch(searchOptions).PhotoCollection;
 
                 // The tags are saved only after a successful search, so tags that make the search
                 // fail are not persisted.
@@ -332,10 +332,10 @@ namespace MefWallpaperAddin
                     var completePath = System.IO.Path.Combine(tempPath, destPath);
                     if (!System.IO.File.Exists(completePath))
                     {
-                        var sizes = F.PhotosGetSizes(p.PhotoId);
+                        var sizes = flickr.PhotosGetSizes(p.PhotoId);
                         // Takes the last entry of the size list as the image to download.
                         var photoUrl = sizes.SizeCollection[sizes.SizeCollection.Length - 1].Source;
-                        var stream = F.DownloadPicture(photoUrl);
+                        var stream = flickr.DownloadPicture(photoUrl);
                         // Copies to a .part file that takes the final name only once complete, so
                         // a failed copy is never reused; Move throws if the file already exists.
                         var partPath = completePath + ".part";
