@@ -71,8 +71,7 @@ namespace MefWallpaperAddin
         {
             get 
             {
-                var uri = CreateResourceUri("Globe.png");
-                return new Uri(uri);
+                return new Uri(CreateResourceUri("Globe.png"));
             }
         }
 
@@ -234,8 +233,7 @@ namespace MefWallpaperAddin
             // The frob must be kept between the two auth steps, because CompleteUserAuth exchanges
             // the same frob for the token.
             tempFrob = flickr.AuthGetFrob();
-            string url =flickr.AuthCalcUrl(tempFrob, AuthLevel.Read);
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(flickr.AuthCalcUrl(tempFrob, AuthLevel.Read));
         }
 
         public void CompleteUserAuth()
