@@ -21,7 +21,7 @@ namespace MefWallpaperAddin
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Clears the "Title" placeholder text from the XAML; nothing shown binds this block.
+            // Clears the "Title" placeholder text from the XAML; nothing binds this block.
             tbTitle.Text = "";
         }
 
@@ -37,7 +37,7 @@ namespace MefWallpaperAddin
         #endregion
 
         /// <summary>
-        /// Not referenced by any shown handler.
+        /// Not referenced by any handler.
         /// </summary>
         object FindNearbyImages_Lock = new Object();
 

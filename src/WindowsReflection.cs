@@ -5,7 +5,7 @@ namespace MefWallpaperAddin
   public static class EnvironmentSupport
   {
     /// <summary>
-    /// Not read anywhere shown; the check below uses PlatformVersion.WINDOWS_7 instead.
+    /// Not read anywhere; the check below uses PlatformVersion.WINDOWS_7 instead.
     /// </summary>
     static Version WINDOWS_7_VERSION = new Version(6, 1);
     
